@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
+using System.Net.Http;
+using System.Security;
+using System.Threading.Tasks;
+using Profile.Core.Reports.Jasper.Configuration;
+
+namespace Profile.Core.Reports.Jasper;
+
+/// <summary>
+/// Each instance owns one HttpClient for its lifetime, so session cookies set by the login call can
+/// be reused by the report requests that follow on the same client.
+/// </summary>
+public class JasperReportsClient : IJasperReportsClient
+{
+    private readonly HttpClient _httpClient;
+    private readonly IJasperReportsConfiguration _configuration;
+
+    public JasperReportsClient(IJasperReportsConfiguration configuration)
+    {
+        _configuration = configuration;
+        _httpClient = new HttpClient
+                      {
+                          BaseAddress = configuration.BaseUri
+                      };
+    }
+
+    public async Task<string> RenderAsync(string reportName)
+    {
+        return await RenderAsync(reportName, null);
+    }
+
+    /// <summary>
+    /// Every call logs in again before requesting the report, so there is no session state to
+    /// manage between calls.
+    /// </summary>
+    public async Task<string> RenderAsync(string reportName, Dictionary<string, string>? parameters)
+    {
+        if (!await Login())
+        {
+            throw new SecurityException($"Unable to login to Jasper reports server: {_configuration.BaseUri}");
+        }
+        
+        // SingleOrDefault throws if two configured reports share this name, so report names must
+        // be unique.
+        var report = _configuration.Reports.Where(rc => rc.Name == reportName).SingleOrDefault();
+        if (report == null)
+                     {
+                         throw new ConfigurationErrorsException("Unable to locate configuration for report: " + reportName);
+                     }
+        
+        var uri = $"{_configuration.BaseUri}rest_v2/reports/{report.Path}.html";
+
+        if (parameters != null)
+        {
+            AddParameters(ref uri, parameters);
+        }
+
+        var response = await _httpClient.GetAsync(uri);
+        return await response.Content.ReadAsStringAsync();
+    }
+
+    public async Task<byte[]> FetchAsync(string reportName, ReportOutputFormat outputFormat)
+    {
+        return await FetchAsync(reportName, null, outputFormat);
+    }
+
+    public async Task<byte[]> FetchAsync(string reportName, Dictionary<string, string>? parameters, ReportOutputFormat outputFormat)
+    {
+        if (!await Login())
+        {
+            throw new SecurityException($"Unable to login to Jasper reports server: {_configuration.BaseUri}");
+        }
+        var report = _configuration.Reports.Where(rc => rc.Name == reportName).SingleOrDefault();
+        if (report == null)
+        {
+            throw new ConfigurationErrorsException("Unable to locate configuration for report: " + reportName);
+        }
+        // Relative to the client's BaseAddress; a format with no extension mapping adds nothing to
+        // the path.
+        var uri = $"rest_v2/reports/{report.Path}{outputFormat.ToFileExtension()}";
+        
+        if (parameters != null)
+        {
+            AddParameters(ref uri, parameters);
+        }
+
+        var response = await _httpClient.GetAsync(uri);
+        return await response.Content.ReadAsByteArrayAsync();
+    }
+
+    private async Task<bool> Login()
+    {
+        var username = Uri.EscapeDataString(_configuration.Username ?? string.Empty);
+        var password = Uri.EscapeDataString(_configuration.Password ?? string.Empty);
+        // Credentials are escaped because they travel in the query string of the login request.
+        var response = await _httpClient.PostAsync($"rest_v2/login?j_username={username}&j_password={password}", null);
+        return response.IsSuccessStatusCode;
+    }
+    
+    /// <summary>
+    /// The first parameter is joined with "?" and the rest with "&amp;", so the URI must not
+    /// already carry a query. Keys and values are appended as given.
+    /// </summary>
+    private void AddParameters(ref string uri, Dictionary<string, string> parameters)
+    {
+        if (!parameters.Any())
+        {
+            return;
+        }
+
+        var sep = "?";
+        foreach(var parameter in parameters)
+        {
+            uri += $"{sep}{parameter.Key}={parameter.Value}";
+            sep = "&";
+        }
+    }
+}
