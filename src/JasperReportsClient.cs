@@ -59,6 +59,7 @@ public class JasperReportsClient : IJasperReportsClient
         }
 
         var response = await _httpClient.GetAsync(uri);
+        response.EnsureSuccessStatusCode();
         return await response.Content.ReadAsStringAsync();
     }
 
@@ -88,21 +89,26 @@ public class JasperReportsClient : IJasperReportsClient
         }
 
         var response = await _httpClient.GetAsync(uri);
+        response.EnsureSuccessStatusCode();
         return await response.Content.ReadAsByteArrayAsync();
     }
 
     private async Task<bool> Login()
     {
-        var username = Uri.EscapeDataString(_configuration.Username ?? string.Empty);
-        var password = Uri.EscapeDataString(_configuration.Password ?? string.Empty);
-        // Credentials are escaped because they travel in the query string of the login request.
-        var response = await _httpClient.PostAsync($"rest_v2/login?j_username={username}&j_password={password}", null);
+        var username = _configuration.Username ?? string.Empty;
+        var password = _configuration.Password ?? string.Empty;
+        // Credentials travel form-encoded in the body of the login request, not in its URI.
+        var response = await _httpClient.PostAsync("rest_v2/login", new FormUrlEncodedContent(new Dictionary<string, string>
+                                                                    {
+                                                                        ["j_username"] = username,
+                                                                        ["j_password"] = password
+                                                                    }));
         return response.IsSuccessStatusCode;
     }
     
     /// <summary>
     /// The first parameter is joined with "?" and the rest with "&amp;", so the URI must not
-    /// already carry a query. Keys and values are appended as given.
+    /// already carry a query. Keys and values are escaped.
     /// </summary>
     private void AddParameters(ref string uri, Dictionary<string, string> parameters)
     {
@@ -114,7 +120,7 @@ public class JasperReportsClient : IJasperReportsClient
         var sep = "?";
         foreach(var parameter in parameters)
         {
-            uri += $"{sep}{parameter.Key}={parameter.Value}";
+            uri += $"{sep}{Uri.EscapeDataString(parameter.Key)}={Uri.EscapeDataString(parameter.Value)}";
             sep = "&";
         }
     }

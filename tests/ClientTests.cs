@@ -63,6 +63,23 @@ public class ClientTests(JasperServerFixture server) : IClassFixture<JasperServe
     }
 
     [Fact]
+    public async Task Parameter_values_reach_the_server_whole()
+    {
+        var bytes = await Client(Password, "accounts").FetchAsync("accounts", new() { ["note"] = "a&b=c d" }, ReportOutputFormat.Csv);
+
+        Assert.EndsWith("\nnote=a&b=c d\n", Encoding.UTF8.GetString(bytes));
+    }
+
+    [Fact]
+    public async Task A_report_the_server_lacks_throws_instead_of_returning_the_error_body()
+    {
+        var client = Client(Password, "missing");
+
+        await Assert.ThrowsAsync<HttpRequestException>(() => client.RenderAsync("missing"));
+        await Assert.ThrowsAsync<HttpRequestException>(() => client.FetchAsync("missing", ReportOutputFormat.Pdf));
+    }
+
+    [Fact]
     public async Task A_refused_login_throws_SecurityException()
     {
         var client = Client("wrong", "accounts");

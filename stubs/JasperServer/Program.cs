@@ -1,9 +1,11 @@
 // Stand-in for a JasperReports Server, which can't be had here: it renders nothing. It serves only
 // the REST v2 calls that the client makes, under /jasperserver/: a login that checks the user and
-// password in appsettings.json and sets a session cookie, and reports whose body repeats the
-// report path, the format taken from the extension and every query parameter.
+// password posted as a form against appsettings.json and sets a session cookie, and the reports
+// listed there, whose body repeats the report path, the format taken from the extension and every
+// query parameter.
 using System.Collections.Concurrent;
 using System.Net;
+using Microsoft.AspNetCore.Mvc;
 
 namespace JasperServer;
 
@@ -33,9 +35,10 @@ public static class Program
         });
         var app = builder.Build();
         var login = app.Configuration.GetSection("Login");
+        var reports = app.Configuration.GetSection("Reports").Get<string[]>() ?? [];
         var sessions = new ConcurrentDictionary<string, bool>();
 
-        app.MapPost("/jasperserver/rest_v2/login", (HttpContext context, string? j_username, string? j_password) =>
+        app.MapPost("/jasperserver/rest_v2/login", (HttpContext context, [FromForm] string? j_username, [FromForm] string? j_password) =>
         {
             if (j_username != login["Username"] || j_password != login["Password"])
             {
@@ -46,7 +49,7 @@ public static class Program
             sessions[session] = true;
             context.Response.Cookies.Append(SessionCookie, session, new CookieOptions { Path = "/jasperserver" });
             return Results.Ok();
-        });
+        }).DisableAntiforgery();
 
         app.MapGet("/jasperserver/rest_v2/reports/{**file}", (HttpContext context, string file) =>
         {
@@ -62,6 +65,11 @@ public static class Program
             }
 
             var path = file[..^(format.Length + 1)];
+            if (!reports.Contains(path))
+            {
+                return Results.NotFound($"Unknown report: {path}");
+            }
+
             var parameters = context.Request.Query.Select(q => $"{q.Key}={q.Value}").ToList();
             if (format != "html")
             {
