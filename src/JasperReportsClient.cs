@@ -47,9 +47,9 @@ public class JasperReportsClient : IJasperReportsClient
         // be unique.
         var report = _configuration.Reports.Where(rc => rc.Name == reportName).SingleOrDefault();
         if (report == null)
-                     {
-                         throw new ConfigurationErrorsException("Unable to locate configuration for report: " + reportName);
-                     }
+        {
+            throw new ConfigurationErrorsException("Unable to locate configuration for report: " + reportName);
+        }
         
         var uri = $"{_configuration.BaseUri}rest_v2/reports/{report.Path}.html";
 
