@@ -95,13 +95,11 @@ public class JasperReportsClient : IJasperReportsClient
 
     private async Task<bool> Login()
     {
-        var username = _configuration.Username ?? string.Empty;
-        var password = _configuration.Password ?? string.Empty;
         // Credentials travel form-encoded in the body of the login request, not in its URI.
         var response = await _httpClient.PostAsync("rest_v2/login", new FormUrlEncodedContent(new Dictionary<string, string>
                                                                     {
-                                                                        ["j_username"] = username,
-                                                                        ["j_password"] = password
+                                                                        ["j_username"] = _configuration.Username ?? string.Empty,
+                                                                        ["j_password"] = _configuration.Password ?? string.Empty
                                                                     }));
         return response.IsSuccessStatusCode;
     }
